@@ -31,29 +31,7 @@ namespace UI.TMAccSys.Web
         /// are never overwritten.
         /// </summary>
         private void BatchUpdateAcvExchNo(int parAcmYear) {
-            StringBuilder parStrSql = new StringBuilder();
-            // NullIF turns the blank date placeholder into NULL, so unfilled ledger dates are
-            // stored as NULL rather than as blank text.
-            parStrSql.AppendLine(@"  Update actPayVisa Set acvExchNo= AM.F_MakeCode, acvExchMakeDate=NullIF(AM.F_MakeDate, '    /  /  '), acvExchPassDate=NullIF(AM.F_PassDate, '    /  /  ')");
-
-            parStrSql.AppendLine("    From actPayVisa PV ");
-            parStrSql.AppendLine("    Left Join   ");
-            parStrSql.AppendLine("     ( ");
-            // The year is part of the table name, so it cannot be passed as a parameter. Because
-            // parAcmYear is an int, only digits reach the SQL text.
-            parStrSql.AppendLine("         Y" + parAcmYear + "_AccMain AM  ");
-            parStrSql.AppendLine("              Join Y" + parAcmYear + @"_AccExch AE ON AM.F_VouKind = AE.F_VouKind AND AM.PK_MainNo = AE.PFK_MainNo  ");
-            parStrSql.AppendLine("      )   On  (AE.F_AbatedVouKind = 1) AND (AE.F_AbatedMainNo =  PV.FK_VisaNo) And (AE.F_AbatedDetailNo = PV.FK_DetailNo ) ");
-
-            parStrSql.AppendLine(" Where acmYear=@parAcmYear And IsNull(acvExchNo,'')='' ");
-            // This check drops lines with no matching ledger row, so the left join works as an
-            // inner join.
-            parStrSql.AppendLine("      And IsNull(AM.F_MakeCode,'')<>''");
-
-            DBBaseTool.ParameterCollection parArray = new DBBaseTool.ParameterCollection();
-            parArray.Add(DBSQLTool.GetSqlParameter("@parAcmYear", parAcmYear, System.Data.SqlDbType.SmallInt));
-
-            DBSQLTool.GetDBExec(parStrSql.ToString(), parArray);
+            DB.TMAccSys.DAT.actPayData.BatchUpdateAcvExchNo(parAcmYear);
         }
 
 

@@ -520,7 +520,7 @@ namespace UI.TMAccSys.Web
         {
             DataTable parDT;
             string strNowDate = (intDefYear + 1911) + "/" + System.DateTime.Today.Month.ToString("00")
-                + System.DateTime.DaysInMonth(intDefYear + 1911, System.DateTime.Today.Month);
+                + "/" + System.DateTime.DaysInMonth(intDefYear + 1911, System.DateTime.Today.Month);
             int j = 0;
             string strPlancode = "";
 
