@@ -31,7 +31,10 @@ start() {
 }
 
 stop() {
-    for f in $run/*.pid; do [ -f "$f" ] && kill "$(cat "$f")" 2>/dev/null; rm -f "$f"; done
+    for f in $run/*.pid; do
+        [ -f "$f" ] && kill "$(cat "$f")" 2>/dev/null
+        [ "$f" = $run/nginx.pid ] || rm -f "$f"   # nginx removes its own on exit
+    done
     return 0
 }
 
