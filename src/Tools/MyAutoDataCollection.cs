@@ -21,15 +21,14 @@ namespace MyAutoDataCollection
         {
             foreach (Control objCtrl in parParent.Controls)
             {
-                MyTextBox objText = objCtrl as MyTextBox;
-                MyDropDownList objList = objCtrl as MyDropDownList;
-                string strField = objText != null ? objText.DBField : objList != null ? objList.DBField : null;
-                string strValue = objText != null ? objText.Text.Trim() : objList != null ? objList.SelectedValue : null;
-                if (!string.IsNullOrEmpty(strField) && !string.IsNullOrEmpty(strValue))
+                // A list's Text is its selected value.
+                IFilterControl objFilter = objCtrl as IFilterControl;
+                string strValue = objFilter == null ? null : ((ITextControl)objCtrl).Text.Trim();
+                if (objFilter != null && !string.IsNullOrEmpty(objFilter.DBField) && !string.IsNullOrEmpty(strValue))
                 {
-                    string strCompare = (objText != null ? objText.Compare : objList.Compare) ?? "=";
+                    string strCompare = objFilter.Compare ?? "=";
                     if (strCompare == "Like") strValue = "%" + strValue + "%";
-                    parWhereTxt += " And " + strField + " " + strCompare + " @" + objCtrl.ID;
+                    parWhereTxt += " And " + objFilter.DBField + " " + strCompare + " @" + objCtrl.ID;
                     parParams.Add(DBSQLTool.GetSqlParameter("@" + objCtrl.ID, strValue, SqlDbType.NVarChar));
                 }
                 AddControls(objCtrl, ref parWhereTxt, parParams);
