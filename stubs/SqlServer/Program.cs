@@ -78,25 +78,31 @@ static class TSql
             + $"FROM {from} WHERE ({where}) AND {alias}.rowid = __t.rowid) WHERE __t.rowid IN (SELECT {alias}.rowid FROM {from} WHERE {where})";
     }
 
-    /// <summary>The index of the ')' that closes the parenthesis open before start.</summary>
-    static int CloseParen(string s, int start)
+    /// <summary>
+    /// Each index of s from start that stands outside the string literals, with its parenthesis depth
+    /// (that of the text around a '(' or ')').
+    /// </summary>
+    static IEnumerable<(int Index, int Depth)> Outside(string s, int start)
     {
         int depth = 0;
-        for (int i = start; ; i++)
-            if (s[i] == '\'') i = s.IndexOf('\'', i + 1);
-            else if (s[i] == '(') depth++;
-            else if (s[i] == ')' && depth-- == 0) return i;
+        for (int i = start; i < s.Length; i++)
+        {
+            if (s[i] == '\'') { i = s.IndexOf('\'', i + 1); continue; }
+            if (s[i] == ')') depth--;
+            yield return (i, depth);
+            if (s[i] == '(') depth++;
+        }
     }
+
+    /// <summary>The index of the ')' that closes the parenthesis open before start.</summary>
+    static int CloseParen(string s, int start) => Outside(s, start).First(p => s[p.Index] == ')' && p.Depth < 0).Index;
 
     /// <summary>The parts of s between the commas that stand outside parentheses and literals.</summary>
     static IEnumerable<string> SplitTop(string s)
     {
-        int depth = 0, start = 0;
-        for (int i = 0; i < s.Length; i++)
-            if (s[i] == '\'') i = s.IndexOf('\'', i + 1);
-            else if (s[i] == '(') depth++;
-            else if (s[i] == ')') depth--;
-            else if (s[i] == ',' && depth == 0) { yield return s[start..i]; start = i + 1; }
+        int start = 0;
+        foreach (var (i, depth) in Outside(s, 0))
+            if (s[i] == ',' && depth == 0) { yield return s[start..i]; start = i + 1; }
         yield return s[start..];
     }
 }
