@@ -19,12 +19,10 @@ namespace ToolsFun
 
     public static class WebDateFun
     {
-        /// <summary>The ROC year of the date (the session's default year when it is null), plus parAdd.</summary>
+        /// <summary>The ROC year of the ROC date (the session's default year when it is null), plus parAdd.</summary>
         public static int GetWorkCYear(string parDate, int parAdd)
         {
-            int intYear = StrFun.atoi(parDate ?? SessionManager.Default_Year);
-            if (intYear > 1911) intYear -= 1911;
-            return intYear + parAdd;
+            return StrFun.atoi(parDate ?? SessionManager.Default_Year) + parAdd;
         }
 
         /// <summary>"yyyy/MM/dd" of day parDay (at most the month's last day) of the ROC month "yyy/MM".</summary>
