@@ -258,7 +258,7 @@ namespace UI.TMAccSys.Web
         }
 
         //預算科目
-        private void GetProviesPlan()
+        private void GetPreviousPlan()
         {
             DataTable myDT = null;
             SqlConnection objConn = null;
@@ -512,7 +512,7 @@ namespace UI.TMAccSys.Web
             if (cc != null) DDLTools.BindData(ref cc, ref parDT, SessionManager.SelItemText, SessionManager.SelItemValue, false, false);
 
             //業務計劃-分支計劃
-            GetProviesPlan();
+            GetPreviousPlan();
         }
 
         //取得分支科目
