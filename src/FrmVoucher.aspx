@@ -27,7 +27,7 @@
       分支計劃 <my:MyDropDownList ID="ctl_acvOutlayCode" runat="server" />
     </p>
     <p>
-      <asp:Button ID="btnList" runat="server" Text="查詢" OnClick="btnList_Click1" />
+      <asp:Button ID="btnList" runat="server" Text="查詢" OnClick="btnList_Click" />
       <asp:Button ID="btnExport" runat="server" Text="匯出" OnClick="btnExport_Click" />
       <asp:Button ID="BtnSave" runat="server" Text="存檔" OnClick="BtnSave_Click" />
     </p>

@@ -83,7 +83,7 @@ namespace UI.TMAccSys.Web
             }
         }
 
-        protected void btnList_Click1(object sender, EventArgs e)
+        protected void btnList_Click(object sender, EventArgs e)
         {
             BindGrid1Data();
 
