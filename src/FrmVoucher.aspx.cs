@@ -214,7 +214,7 @@ namespace UI.TMAccSys.Web
                     string strTFlag = strMenuModes.Where(x => x.Contains("TFlag")).ToList()[0];
                     string strTFlagValue = "0";
                     if (strTFlag.Length > 0)
-                        strTFlagValue = strTFlag.Split('=')[1].ToString();
+                        strTFlagValue = strTFlag.Split('=')[1];
 
                     // With TFlag=1, vouchers whose acmKidNum is TCase or TOther are hidden. A NULL
                     // kind is read as 'Case', so it is kept.
