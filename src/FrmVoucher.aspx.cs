@@ -168,13 +168,13 @@ namespace UI.TMAccSys.Web
             }
 
             //請款書號
-            string visaEstimate = ObjCtrlTool.GetCtrlVal("ctl_AcvExchNo").ToString().Trim();
-            if (!string.IsNullOrEmpty(visaEstimate))
+            string acvExchNo = ObjCtrlTool.GetCtrlVal("ctl_AcvExchNo").ToString().Trim();
+            if (!string.IsNullOrEmpty(acvExchNo))
             {
                 // One claim-number box matches either claim column, the pay one (acvExchNo) or the
                 // return one (acvExchNo1).
                 parWhereTxt += @" And (acvExchNo=@parAcvExchNo Or acvExchNo1=@parAcvExchNo)";
-                parParams.Add(DBSQLTool.GetSqlParameter("@parAcvExchNo", visaEstimate, SqlDbType.VarChar));
+                parParams.Add(DBSQLTool.GetSqlParameter("@parAcvExchNo", acvExchNo, SqlDbType.VarChar));
             }
 
             //請款書狀態
@@ -507,9 +507,9 @@ namespace UI.TMAccSys.Web
             else
                 parDT = BaseCodeDT.GetDepPlanDT(null, intDefYear, ctl_acvBgtDepCode.SelectedValue, null, nowDate, "1", ":", false, "2", null, null, false, false);
 
-            DropDownList cc = (DropDownList)ObjCtrlTool.FindCtrl("ctl_acvPlanCode");
+            DropDownList cwPlanCode = (DropDownList)ObjCtrlTool.FindCtrl("ctl_acvPlanCode");
             // The control is looked up by name, so binding is skipped when it is not found.
-            if (cc != null) DDLTools.BindData(ref cc, ref parDT, SessionManager.SelItemText, SessionManager.SelItemValue, false, false);
+            if (cwPlanCode != null) DDLTools.BindData(ref cwPlanCode, ref parDT, SessionManager.SelItemText, SessionManager.SelItemValue, false, false);
 
             //業務計劃-分支計劃
             GetPreviousPlan();
@@ -521,7 +521,7 @@ namespace UI.TMAccSys.Web
             DataTable parDT;
             string strNowDate = (intDefYear + 1911) + "/" + System.DateTime.Today.Month.ToString("00")
                 + "/" + System.DateTime.DaysInMonth(intDefYear + 1911, System.DateTime.Today.Month);
-            int j = 0;
+            int intPlanYear = 0;
             string strPlancode = "";
 
             // "A" and "B" are special plan values. "B" clears the branch list. The default case
@@ -540,13 +540,13 @@ namespace UI.TMAccSys.Web
                         aPlanCode = ctl_acvPlanCode.SelectedValue.Split(':');
                         if (aPlanCode.Length == 2)
                         {
-                            // A value without ':' leaves j at 0 and strPlancode empty.
-                            int.TryParse(aPlanCode[0], out j);
+                            // A value without ':' leaves intPlanYear at 0 and strPlancode empty.
+                            int.TryParse(aPlanCode[0], out intPlanYear);
                             strPlancode = aPlanCode[1];
                         }
                     }
                     parDT = BaseCodeDT.GetDepPlanOutlayDT(" DISTINCT  LTRIM(STR(A.codCodeVer))+':'+A.oulOutlayCode as Code, A.oulOutlayCode+ '   '+ A.oulOutlayName as Name ",
-                        j, null, strPlancode,
+                        intPlanYear, null, strPlancode,
                         null, strNowDate, null,
                         ":", true, null, null, null, true);
                     DropDownList cwOutlayCode = ctl_acvOutlayCode;
@@ -555,9 +555,9 @@ namespace UI.TMAccSys.Web
 
                     if (parOulCode != null)
                     {
-                        ListItemCollection myColl3 = ctl_acvOutlayCode.Items;
-                        ctl_acvOutlayCode.SelectedIndex = ToolsFun.WebDDListFun.FindIdx(ref myColl3,
-                            j == 0 ? intDefYear.ToString() + ":" + parOulCode : j.ToString() + ":" + parOulCode, false);
+                        ListItemCollection myColl = ctl_acvOutlayCode.Items;
+                        ctl_acvOutlayCode.SelectedIndex = ToolsFun.WebDDListFun.FindIdx(ref myColl,
+                            intPlanYear == 0 ? intDefYear.ToString() + ":" + parOulCode : intPlanYear.ToString() + ":" + parOulCode, false);
                     }
                     break;
 
@@ -568,12 +568,12 @@ namespace UI.TMAccSys.Web
                         aPlanCode = ctl_acvPlanCode.SelectedValue.Split(':');
                         if (aPlanCode.Length == 2)
                         {
-                            int.TryParse(aPlanCode[0], out j);
+                            int.TryParse(aPlanCode[0], out intPlanYear);
                             strPlancode = aPlanCode[1];
                         }
                     }
                     parDT = BaseCodeDT.GetDepPlanOutlayDT(" DISTINCT  LTRIM(STR(A.codCodeVer))+':'+A.oulOutlayCode as Code, A.oulOutlayCode+ '   '+ A.oulOutlayName as Name ",
-                        j, null, strPlancode + "%",
+                        intPlanYear, null, strPlancode + "%",
                         null, strNowDate, null,
                         ":", true, null, null, null, true);
                     DropDownList cwOutlayCode2 = ctl_acvOutlayCode;
@@ -582,9 +582,9 @@ namespace UI.TMAccSys.Web
 
                     if (parOulCode != null)
                     {
-                        ListItemCollection myColl3 = ctl_acvOutlayCode.Items;
-                        ctl_acvOutlayCode.SelectedIndex = ToolsFun.WebDDListFun.FindIdx(ref myColl3, 
-                            j == 0 ? intDefYear.ToString() + ":" + parOulCode : j.ToString() + ":" + parOulCode, false);
+                        ListItemCollection myColl = ctl_acvOutlayCode.Items;
+                        ctl_acvOutlayCode.SelectedIndex = ToolsFun.WebDDListFun.FindIdx(ref myColl, 
+                            intPlanYear == 0 ? intDefYear.ToString() + ":" + parOulCode : intPlanYear.ToString() + ":" + parOulCode, false);
                     }
 
                     LoadPreviousOul();
@@ -606,7 +606,7 @@ namespace UI.TMAccSys.Web
         {
             SqlConnection parMyConn = null;
             SqlTransaction parMyTrans = null;
-            bool parSalec = false;
+            bool parSelected = false;
 
             DBSQLTool.CheckConnection(ref parMyConn, ref parMyTrans);
 
@@ -615,8 +615,8 @@ namespace UI.TMAccSys.Web
                 foreach (GridViewRow gr in GridView1.Rows)
                 {
                     //取得選取的資料
-                    parSalec = ExtenBoolean.ToMyBoolean(ObjCtrlTool.GetCtrlVal(gr, "CBdgSelect").ToString());
-                    if (parSalec)
+                    parSelected = ExtenBoolean.ToMyBoolean(ObjCtrlTool.GetCtrlVal(gr, "CBdgSelect").ToString());
+                    if (parSelected)
                     {
                         // Each row carries three voucher keys (plain, 1 and 2) and two payment
                         // keys. They are passed together so that one call updates every linked
