@@ -7,7 +7,7 @@ Insert Into codPlanCode Values (113, 'P1', N'行政管理', 1, 'D1', '2024/01/01
   (112, 'P1', N'行政管理', 1, 'D1', '2023/01/01', NULL, NULL);
 Insert Into codOutlayCode Values (113, 'P1', 'P1A', N'差旅費'), (113, 'P11', 'P11A', N'文具'), (113, 'P2', 'P2A', N'電腦'), (113, 'P3', 'P3A', N'停辦分支'),
   (112, 'P1', 'P1A', N'舊差旅費');
-Insert Into sysMenu Values ('M01', 'Mode=2&TFlag=1'), ('M02', 'Mode=1&TFlag=0');
+Insert Into sysMenu Values ('M01', 'Mode=2&TFlag=1'), ('M02', 'Mode=1&TFlag=0'), ('M03', 'Mode=2');
 Insert Into actMain Values (113, 1, '113/01/10', 'W001', 'D1', 'D1', 'Case'), (113, 2, '113/02/15', 'W002', 'D1', '', 'TCase'),
   (113, 3, '113/03/20', 'W003', 'D2', 'D2', 'TOther'), (113, 4, '113/04/25', 'W004', 'D2', 'D2', NULL),
   (113, 5, '113/05/30', 'W005', 'D1', 'D1', 'Case'), (113, 6, '113/06/28', 'W006', 'D1', 'D1', 'Case');

@@ -208,10 +208,10 @@ namespace UI.TMAccSys.Web
                 SortedList parThisMenuMode = SysDataDT.GetMenuModeDT(thisMenuID, null);
                 if (!string.IsNullOrEmpty(parThisMenuMode["PK_MnuNo"] + ""))
                 {
-                    // mnuMode holds "key=value" pairs joined by '&'. This code requires a pair
-                    // whose text contains "TFlag", because ToList()[0] throws when there is none.
+                    // mnuMode holds "key=value" pairs joined by '&'. A menu without a pair whose
+                    // text contains "TFlag" reads as TFlag 0.
                     string[] strMenuModes = parThisMenuMode["mnuMode"].ToString().Split('&');
-                    string strTFlag = strMenuModes.Where(x => x.Contains("TFlag")).ToList()[0];
+                    string strTFlag = strMenuModes.Where(x => x.Contains("TFlag")).FirstOrDefault() ?? "";
                     string strTFlagValue = "0";
                     if (strTFlag.Length > 0)
                         strTFlagValue = strTFlag.Split('=')[1];

@@ -145,6 +145,8 @@ public class VoucherTests
         Assert.Equal(["L05"], (await List("FrmVoucher.aspx?MenuID=M01&Mode=2", ("ctl_acvBgtDepCode", "D2"))).Memos);
         Assert.Equal(["L01", "L02", "L06"], (await List("FrmVoucher.aspx?MenuID=M01&Mode=2", ("ctl_acpGroupNo", "G1"))).Memos);
         Assert.Equal(["L04", "L05"], (await List("FrmVoucher.aspx?MenuID=M02&Mode=2", ("ctl_acvBgtDepCode", "D2"))).Memos);
+        // A menu without a TFlag pair reads as TFlag 0.
+        Assert.Equal(["L04", "L05"], (await List("FrmVoucher.aspx?MenuID=M03&Mode=2", ("ctl_acvBgtDepCode", "D2"))).Memos);
     }
 
     [Fact]
